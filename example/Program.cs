@@ -15,10 +15,7 @@ foreach (string argument in args.Skip(sized ? 1 : 0))
     string[] notification = argument.Split('=');
     if (int.TryParse(argument, out int frames))
     {
-        for (int frame = 0; frame < frames; frame++)
-        {
-            MonoBehaviour.Frame(1 / 60f);
-        }
+        Scene.Play(frames);
     }
     else
     {
@@ -55,8 +52,17 @@ public static class Scene
             typeof(CameraAberrationController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(controller, value);
         }
         new GameObject().AddComponent<MapLoader>();
-        MonoBehaviour.Frame(1 / 60f);
+        Play(1);
         return controller;
+    }
+
+    // Plays that many engine frames of 1/60 s.
+    public static void Play(int frames)
+    {
+        for (int frame = 0; frame < frames; frame++)
+        {
+            MonoBehaviour.Frame(1 / 60f);
+        }
     }
 }
 

@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 // Each test builds the example's 1920x1080 camera object, whose correction is 2.0736 (scene values:
-// ground 1, initial 10, noEnergy 20, maxNoiseIntesity 0.5), and plays frames of 1/60 s.
+// ground 1, initial 10, noEnergy 20, maxNoiseIntesity 0.5), and plays frames with Scene.Play.
 public class CameraAberrationControllerTests
 {
     private readonly CameraAberrationController controller = Scene.Build(1920, 1080);
@@ -13,14 +12,6 @@ public class CameraAberrationControllerTests
     private float Aberration => controller.GetComponent<VignetteAndChromaticAberration>().chromaticAberration;
     private float BloomIntensity => controller.GetComponent<Bloom>().bloomIntensity;
     private float Grain => controller.GetComponent<NoiseAndGrain>().intensityMultiplier;
-
-    private static void Play(int frames)
-    {
-        for (int frame = 0; frame < frames; frame++)
-        {
-            MonoBehaviour.Frame(1 / 60f);
-        }
-    }
 
     private static void Post(string name, object data = null) => NotificationCenter.DefaultCenter().PostNotification(null, name, data);
 
@@ -30,7 +21,7 @@ public class CameraAberrationControllerTests
         Assert.Equal(2.0736f, Aberration);
         Assert.Equal(0f, Grain);
         Assert.Equal(5f, BloomIntensity);
-        Play(181);
+        Scene.Play(181);
         Assert.Equal(0.05f, BloomIntensity, 0.03f);
     }
 
@@ -38,9 +29,9 @@ public class CameraAberrationControllerTests
     public void StopTimeRisesToInitialThenAlongTheCurveToNoEnergy()
     {
         Post("OnStopTime");
-        Play(60);
+        Scene.Play(60);
         Assert.Equal(20.736f, Aberration, 0.05f);
-        Play(300);
+        Scene.Play(300);
         Assert.Equal(41.472f, Aberration, 0.1f);
     }
 
@@ -48,12 +39,12 @@ public class CameraAberrationControllerTests
     public void ResumeTimeEndsExactlyOnGround()
     {
         Post("OnResumeTime");
-        Play(31);
+        Scene.Play(31);
         Assert.Equal(2.0736f, Aberration);
         Post("OnStopTime");
-        Play(120);
+        Scene.Play(120);
         Post("OnResumeTime");
-        Play(31);
+        Scene.Play(31);
         Assert.Equal(2.0736f, Aberration);
     }
 
@@ -65,7 +56,7 @@ public class CameraAberrationControllerTests
         Assert.Equal(0.2f, Grain);
         Post("OnPrismTouched");
         Post("OnPrismaAreaEntered", 0.9f);
-        Play(61);
+        Scene.Play(61);
         Assert.Equal(0.2f, Grain);
     }
 
@@ -74,11 +65,11 @@ public class CameraAberrationControllerTests
     {
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        Play(181);
+        Scene.Play(181);
         Post("OnPrismTouched");
-        Play(58);
+        Scene.Play(58);
         Assert.DoesNotContain("OnFinishedMap", output.ToString());
-        Play(3);
+        Scene.Play(3);
         Assert.Contains("OnFinishedMap", output.ToString());
         Assert.Equal(6f, BloomIntensity, 0.15f);
     }
